@@ -1,0 +1,37 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+// The engine's state is static: one collection, no parallel test classes.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+public static class Play
+{
+    public static readonly string Prefs = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "game-tests-prefs.json");
+
+    public static void Fresh(params (string key, int value)[] saved)
+    {
+        PlayerPrefs.FilePath = Prefs;
+        PlayerPrefs.DeleteAll();
+        foreach (var (key, value) in saved) PlayerPrefs.SetInt(key, value);
+    }
+
+    // Starts the Game scene on fresh saved data, as the host program does.
+    public static void Start(params (string key, int value)[] saved)
+    {
+        Fresh(saved);
+        Game.Start(Prefs);
+    }
+
+    // What the console printed while the commands ran; the last status line is returned too.
+    public static string Output(params string[] commands)
+    {
+        var writer = new StringWriter();
+        var console = Console.Out;
+        Console.SetOut(writer);
+        try { foreach (var command in commands) Console.WriteLine(Game.Do(command)); }
+        finally { Console.SetOut(console); }
+        return writer.ToString();
+    }
+}
