@@ -86,6 +86,7 @@ public class MenuManager : MonoBehaviour
         TextLevelTo.text = GameManager_EventMaster.Instance.PlayerData.LevelReached + 1 + string.Empty;
         SliderLevel.value = 0;
         CheckAudio();
+        Social.localUser.Authenticate(success => { });
     }
 
     public void UpdateSlider(float val, float finalVal)
@@ -116,6 +117,7 @@ public class MenuManager : MonoBehaviour
 
     public void OpenLeaderboard()
     {
+        Social.ShowLeaderboardUI();
     }
 
     public void ToggleAudio()
