@@ -154,7 +154,7 @@ public static class Game
         var gradient = New("GradientController");
         Gradients = gradient.AddComponent<GradientController>().With(new
         {
-            ParallaxSpeed = 0.5f, allGradients = Sprites("a_b", "b_c", "c_a"),
+            ParallaxSpeed = 1f, allGradients = Sprites("a_b", "b_c", "c_a"),
             Gradient_1 = Tile("Gradient_1", gradient, 0), Gradient_2 = Tile("Gradient_2", gradient, 1), Gradient_3 = Tile("Gradient_3", gradient, 2)
         });
         var parallax = New("ParallaxController");

@@ -24,14 +24,27 @@ public static class Play
         Game.Start(Prefs);
     }
 
-    // What the console printed while the commands ran; the last status line is returned too.
-    public static string Output(params string[] commands)
+    // What the console printed while the commands ran, status lines included.
+    public static string Output(params string[] commands) => Capture(() =>
+    {
+        foreach (var command in commands) Console.WriteLine(Game.Do(command));
+    });
+
+    public static string Capture(Action action)
     {
         var writer = new StringWriter();
         var console = Console.Out;
         Console.SetOut(writer);
-        try { foreach (var command in commands) Console.WriteLine(Game.Do(command)); }
+        try { action(); }
         finally { Console.SetOut(console); }
         return writer.ToString();
     }
+
+    public static float PathY => Game.Path.transform.position.y;
+
+    // Path_End's place above the path's pivot: (count + 1) x 12.8.
+    public static float EndY => Game.Path.PathEndPrefab.transform.localPosition.y;
+
+    public static T Field<T>(object target, string name) =>
+        (T)target.GetType().GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(target);
 }

@@ -14,13 +14,14 @@ namespace DG.Tweening
     {
         readonly float from, to, duration;
         readonly Action<float> apply;
+        internal readonly UnityEngine.Object target;
         float elapsed;
         Ease ease;
         Action onComplete;
 
-        internal Tweener(float from, float to, float duration, Action<float> apply)
+        internal Tweener(UnityEngine.Object target, float from, float to, float duration, Action<float> apply)
         {
-            (this.from, this.to, this.duration, this.apply) = (from, to, duration, apply);
+            (this.target, this.from, this.to, this.duration, this.apply) = (target, from, to, duration, apply);
         }
 
         public Tweener SetEase(Ease ease)
@@ -35,9 +36,10 @@ namespace DG.Tweening
             return this;
         }
 
-        // Returns false once the tween has completed.
+        // Returns false once the tween has completed; a destroyed target ends it at once.
         internal bool Step(float dt)
         {
+            if (!target) return false;
             elapsed += dt;
             float t = duration <= 0 ? 1 : Math.Min(1, elapsed / duration);
             if (ease == Ease.OutBack)
@@ -56,9 +58,9 @@ namespace DG.Tweening
     {
         static readonly List<Tweener> tweens = new List<Tweener>();
 
-        internal static Tweener To(float from, float to, float duration, Action<float> apply)
+        internal static Tweener To(UnityEngine.Object target, float from, float to, float duration, Action<float> apply)
         {
-            var tween = new Tweener(from, to, duration, apply);
+            var tween = new Tweener(target, from, to, duration, apply);
             tweens.Add(tween);
             return tween;
         }
@@ -80,13 +82,13 @@ namespace DG.Tweening
     public static class ShortcutExtensions
     {
         public static Tweener DOFade(this AudioSource source, float endValue, float duration) =>
-            DOTween.To(source.volume, endValue, duration, v => source.volume = v);
+            DOTween.To(source, source.volume, endValue, duration, v => source.volume = v);
 
         public static Tweener DOScale(this Transform transform, float endValue, float duration) =>
-            DOTween.To(transform.localScale.x, endValue, duration, v => transform.localScale = new Vector3(v, v, v));
+            DOTween.To(transform, transform.localScale.x, endValue, duration, v => transform.localScale = new Vector3(v, v, v));
 
         public static Tweener DOFillAmount(this Image image, float endValue, float duration) =>
-            DOTween.To(image.fillAmount, endValue, duration, v => image.fillAmount = v);
+            DOTween.To(image, image.fillAmount, endValue, duration, v => image.fillAmount = v);
     }
 
     // Fades its object's SpriteRenderer to endValueColor each time the object is enabled.
@@ -101,7 +103,7 @@ namespace DG.Tweening
         {
             var sprite = GetComponent<SpriteRenderer>();
             var start = sprite.color;
-            tween = DOTween.To(0, 1, duration, t => sprite.color = Color.Lerp(start, endValueColor, t)).OnComplete(onComplete.Invoke);
+            tween = DOTween.To(this, 0, 1, duration, t => sprite.color = Color.Lerp(start, endValueColor, t)).OnComplete(onComplete.Invoke);
         }
 
         void OnDisable() => DOTween.Kill(tween);
