@@ -117,6 +117,7 @@ public class GameTests
         Game.Do("up");
         Game.Do("wait 0.5");
         Assert.EndsWith("continue prompt up", Game.Status());
+        Assert.InRange(Game.Prompt.fillAmount, 0.9f, 0.999f);
         Assert.Contains("[ad] RewardBasedVideoAd shown", Play.Output("click WatchToContinue"));
         Assert.Equal(-MathF.Ceiling(failedAt / 12.8f) * 12.8f + 6.4f, Play.PathY, 3);
         Assert.EndsWith("ball shown at (0.00, 0.00) | continue prompt down", Game.Status());
@@ -140,6 +141,8 @@ public class GameTests
         var score = Game.Manager.Score;
         Game.Manager.CallPlayerScoreChanged(500);
         Assert.Equal(score, Game.Manager.Score);
+        Game.Do("move 360 700");
+        Assert.Equal(Vector3.zero, Game.Player.transform.position);
     }
 
     [Fact]
