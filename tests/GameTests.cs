@@ -205,8 +205,8 @@ public class GameTests
         Game.Do(OnBall);
         Game.Do("wait 13");
         Assert.Equal(38.4f, Game.Patterns.Pattern_1.transform.localPosition.y, 3);
-        Assert.Equal(1, new[] { Game.Patterns.Pattern_1, Game.Patterns.Pattern_2, Game.Patterns.Pattern_3 }
-            .Select(p => p.GetComponent<SpriteRenderer>().sprite).Distinct().Count());
+        Assert.Single(new[] { Game.Patterns.Pattern_1, Game.Patterns.Pattern_2, Game.Patterns.Pattern_3 }
+            .Select(p => p.GetComponent<SpriteRenderer>().sprite).Distinct());
         Assert.Equal(38.4f, Game.Gradients.Gradient_1.transform.localPosition.y, 3);
         names.Add(Game.Gradients.Gradient_1.GetComponent<SpriteRenderer>().sprite.name);
         for (int i = 1; i < names.Count; i++) Assert.StartsWith(names[i - 1].Split('_')[1], names[i]);
