@@ -70,12 +70,7 @@ namespace DG.Tweening
         internal static void Step(float dt)
         {
             foreach (var tween in tweens.ToArray())
-            {
-                if (!tweens.Contains(tween)) continue;
-                bool running = false;
-                Engine.Safely(() => running = tween.Step(dt));
-                if (!running) tweens.Remove(tween);
-            }
+                if (tweens.Contains(tween) && !Engine.Safely(() => tween.Step(dt))) tweens.Remove(tween);
         }
     }
 

@@ -19,9 +19,7 @@ namespace MEC
 
         static void Advance(IEnumerator<float> coroutine)
         {
-            bool more = false;
-            Engine.Safely(() => more = coroutine.MoveNext());
-            if (!more) running.Remove(coroutine);
+            if (!Engine.Safely(coroutine.MoveNext)) running.Remove(coroutine);
         }
 
         internal static void Step()

@@ -1,8 +1,6 @@
 // Stand-in for Unity's camera, renderers, sprites, textures and audio: not Unity itself. Nothing is
 // drawn or played (a renderer and a sound device are not rebuilt); their state is kept, and
 // PlayOneShot prints the clip's name.
-using System;
-using System.Linq;
 
 namespace UnityEngine
 {

@@ -25,6 +25,14 @@ namespace UnityEngine
             }
         }
 
+        // Runs a step that tells whether there is more to do; an exception is logged and ends it.
+        public static bool Safely(Func<bool> step)
+        {
+            bool more = false;
+            Safely(() => { more = step(); });
+            return more;
+        }
+
         static IEnumerable<MonoBehaviour> Live() =>
             GameObject.all.ToArray().SelectMany(g => g.components.OfType<MonoBehaviour>().ToArray()).Where(b => b.isOn);
 
@@ -37,7 +45,7 @@ namespace UnityEngine
             foreach (var b in Live().Where(b => !b.started)) { b.started = true; b.Send("Start"); }
             Physics2D.Step();
             LeanTouch.Step();
-            foreach (var b in Live().Where(b => b.started)) if (b.isOn) b.Send("Update");
+            foreach (var b in Live().Where(b => b.started)) b.Send("Update");
             Timing.Step();
             DOTween.Step(FrameTime);
             foreach (var c in coroutines.ToArray())
