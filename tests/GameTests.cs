@@ -104,6 +104,14 @@ public class GameTests
         Game.Start(Play.Prefs);
         Assert.Contains("[ad] InterstitialAd shown", Play.Output(OnBall, OffPath));
         Assert.Equal(0, User.GetUserFailureCount());
+
+        // A fresh app, nothing requested at start: the fifth failure comes after a continue.
+        UnityEngine.Object.Destroy(AdController.Instance.gameObject);
+        Play.Start(("UserFailureCount", 3));
+        Play.Output(OnBall, "wait 7", OffPath, "up", "wait 0.5", "click WatchToContinue", OnBall);
+        Assert.DoesNotContain("Error", Play.Output(OffPath));
+        Assert.True(Shown("GameOverMenu"));
+        Assert.Equal(0, User.GetUserFailureCount());
     }
 
     [Fact]
@@ -190,10 +198,10 @@ public class GameTests
         Game.Do(OnBall);
         Game.Do("wait 6");
         Game.Do(OffPath);
-        Assert.Contains("LEADERBOARD_HIGH_SCORE_ID " + Game.Manager.Score, Play.Output("click Leaderboard"));
+        Assert.Contains("score LEADERBOARD_HIGH_SCORE_ID " + Game.Manager.Score, Play.Output("click Leaderboard"));
         Play.Start(("Level", 2));
         Play.Output(OnBall, "wait 26");
-        Assert.Contains("LEVEL_ACHIEVEMENT_ID 3", Play.Output("click Leaderboard"));
+        Assert.Contains("achievement LEVEL_ACHIEVEMENT_ID 3", Play.Output("click Leaderboard"));
     }
 
     [Fact]
@@ -213,6 +221,16 @@ public class GameTests
         var tiles = Play.Field<System.Collections.Generic.List<GameObject>>(Game.Parallax, "parallaxPatterns");
         Assert.Equal(new[] { 1f, 2, 3 }, tiles.Select(t => MathF.Round(t.transform.localPosition.y / 12.8f)));
         Assert.Equal(2, Game.Pool.ParallaxPatterns.Count);
+
+        // The pool, with no spare tile, hears of each despawn after the controller.
+        Play.Start();
+        Game.Pool.ParallaxPatterns.Clear();
+        Game.Pool.enabled = false;
+        Game.Pool.enabled = true;
+        Game.Do(OnBall);
+        Assert.DoesNotContain("Error", Play.Output("wait 17"));
+        tiles = Play.Field<System.Collections.Generic.List<GameObject>>(Game.Parallax, "parallaxPatterns");
+        Assert.Equal(new[] { 2f, 3 }, tiles.Select(t => MathF.Round(t.transform.localPosition.y / 12.8f)));
     }
 
     [Fact]
@@ -286,6 +304,13 @@ public class GameTests
         MobileAds.Offline = false;
         ads.DestroyBannerAd();
         Assert.False(ads.isInterstitialLoaded());
+        Application.platform = RuntimePlatform.IPhonePlayer;
+        ads.RequestInterstitial();
+        ads.RequestRewardedAd();
+        var shown = Play.Capture(() => { ads.ShowInterstitial(); ads.ShowRewarded(); });
+        Application.platform = RuntimePlatform.LinuxPlayer;
+        Assert.Contains("YOUR_IOS_INTERSTITIAL_AD_UNIT_ID", shown);
+        Assert.Contains("YOUR_IOS_REWARDED_AD_UNIT_ID", shown);
         Assert.Equal(typeof(AdController).GetEvents().Select(e => e.Name).OrderBy(n => n), events.Distinct().OrderBy(n => n));
     }
 

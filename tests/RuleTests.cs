@@ -1,3 +1,5 @@
+using System.Reflection;
+using System.Threading.Tasks;
 using UnityEngine;
 using Xunit;
 
@@ -45,5 +47,18 @@ public class RuleTests
         Assert.NotEqual(color, newColor);
         Assert.Contains("\"level\":2", User.GetData<string>("LevelPattern"));
         Assert.Contains("\"level\":2", User.GetData<string>("PlayerCombination_Level"));
+
+        // With a single choice left, a new level keeps it.
+        Game.Patterns.allPatterns.RemoveRange(1, 2);
+        Game.Manager.colorCombinations.combinationList.RemoveRange(1, 2);
+        User.SetData("LevelPattern", "{\"level\":1,\"patternNo\":0}");
+        User.SetData("PlayerCombination_Level", "{\"level\":1,\"combinNo\":0}");
+        var effects = Object.FindObjectOfType<PlayerEffectController>();
+        var picks = Task.Run(() => (Pick(Game.Patterns, "GetPatternNo"), Pick(effects, "GetCombinationNo")));
+        Assert.True(picks.Wait(2000));
+        Assert.Equal((0, 0), picks.Result);
     }
+
+    static int Pick(object controller, string method) =>
+        (int)controller.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(controller, null);
 }

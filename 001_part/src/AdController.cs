@@ -86,7 +86,7 @@ public class AdController : MonoBehaviour {
     /// to have run.
     /// </summary>
     private void Init () {
-        MobileAds.Initialize (Android_MobileAdsAppId);
+        MobileAds.Initialize (Application.platform == RuntimePlatform.IPhonePlayer ? IOS_MobileAdsAppId : Android_MobileAdsAppId);
         rewardBasedVideo = RewardBasedVideoAd.Instance;
         rewardBasedVideo.OnAdClosed += OnRewardedAdClosed;
         rewardBasedVideo.OnAdLoaded += OnRewardedAdLoaded;
@@ -101,7 +101,7 @@ public class AdController : MonoBehaviour {
     /// starts a fresh load.
     /// </summary>
     public void RequestInterstitial () {
-        string adUnitId = Android_InterstitialAdId;
+        string adUnitId = Application.platform == RuntimePlatform.IPhonePlayer ? IOS_InterstitialAdId : Android_InterstitialAdId;
 
         if (intAd != null) {
             intAd.Destroy ();
@@ -123,7 +123,7 @@ public class AdController : MonoBehaviour {
     }
 
     public void RequestRewardedAd () {
-        string adUnitId = Android_RewardedAdId;
+        string adUnitId = Application.platform == RuntimePlatform.IPhonePlayer ? IOS_RewardedAdId : Android_RewardedAdId;
 
         AdRequest.Builder adRequestBuilder = new AdRequest.Builder ();
         AdRequest request = adRequestBuilder.Build ();
@@ -141,7 +141,7 @@ public class AdController : MonoBehaviour {
             bannerAd.Destroy ();
         }
 
-        string adUnitId = Android_BannerAdId;
+        string adUnitId = Application.platform == RuntimePlatform.IPhonePlayer ? IOS_BannerAdId : Android_BannerAdId;
 
         bannerAd = new BannerView (adUnitId, AdSize.SmartBanner, position);
         bannerAd.OnAdClosed += OnBannerAdClosed;
@@ -160,11 +160,11 @@ public class AdController : MonoBehaviour {
     }
 
     /// <summary>
-    /// intAd is created only by RequestInterstitial, so that must run first. Returns false when
-    /// nothing is loaded so the caller can carry on without an ad.
+    /// intAd is created only by RequestInterstitial. Returns false when nothing is requested or
+    /// loaded so the caller can carry on without an ad.
     /// </summary>
     public bool ShowInterstitial () {
-        if (intAd.IsLoaded ()) {
+        if (intAd != null && intAd.IsLoaded ()) {
             intAd.Show ();
             return true;
         } else {
@@ -187,7 +187,7 @@ public class AdController : MonoBehaviour {
         return rewardBasedVideo.IsLoaded ();
     }
     public bool isInterstitialLoaded(){
-        return intAd.IsLoaded();
+        return intAd != null && intAd.IsLoaded();
     }
 
     #region subscribe / unSubscribe

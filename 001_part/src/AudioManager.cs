@@ -66,6 +66,7 @@ public class AudioManager : MonoBehaviour {
         // Restarting from zero volume makes every start or resume fade in. DOFade takes a
         // duration, so VolumeUpDownSpeed is in seconds here: 2 gives a two-second fade.
         AudioSourceMusic.volume = 0;
+        tweener?.Kill ();
         if (!AudioSourceMusic.isPlaying) {
             AudioSourceMusic.Play ();
         } else {
@@ -82,7 +83,8 @@ public class AudioManager : MonoBehaviour {
         if (AudioSourceMusic.isPlaying) {
             AudioSourceMusic.UnPause ();
         }
-        tweener = AudioSourceMusic.DOFade (0, VolumeUpDownSpeed);
+        tweener?.Kill ();
+        tweener = AudioSourceMusic.DOFade (0, VolumeUpDownSpeed).OnComplete (AudioSourceMusic.Pause);
     }
     System.Collections.IEnumerator _MusicUpOrDown (bool isUp) {
         float volume = AudioSourceMusic.volume;

@@ -139,7 +139,7 @@ public class MenuManager : MonoBehaviour
     {
         // Checks if user is authenticated
         if (!Social.localUser.authenticated){return;}
-        Social.ReportProgress("LEADERBOARD_HIGH_SCORE_ID", score, null);
+        Social.ReportScore(score, "LEADERBOARD_HIGH_SCORE_ID", null);
     }
     
     

@@ -75,7 +75,7 @@ public class PatternController : MonoBehaviour
 
     /// <summary>
     /// Returns the same sprite index while the level stays the same, and an index different from
-    /// the stored one when the level changes.
+    /// the stored one (if there is more than one) when the level changes.
     /// </summary>
     private int GetPatternNo()
     {
@@ -101,8 +101,8 @@ public class PatternController : MonoBehaviour
             {
                 //Farkli bir level geldi
                 patterNo = Random.Range(0, allPatterns.Count);
-                // Needs at least two sprites in allPatterns, otherwise this never ends.
-                while (patterNo == levelPattern.patternNo)
+                // A single sprite is kept.
+                while (patterNo == levelPattern.patternNo && allPatterns.Count > 1)
                 {
                     patterNo = Random.Range(0, allPatterns.Count);
                 }

@@ -48,7 +48,7 @@ public class PlayerEffectController : MonoBehaviour
  
     /// <summary>
     /// Reuses the saved index while LevelReached is unchanged. On a new level it picks a different
-    /// index and saves it, so the colours stay fixed for a level across restarts.
+    /// index (if there is more than one) and saves it, so the colours stay fixed for a level across restarts.
     /// </summary>
     int GetCombinationNo()
     {
@@ -73,8 +73,9 @@ public class PlayerEffectController : MonoBehaviour
            else
            {
                combinationNo = UnityEngine.Random.Range(0, gm.colorCombinations.combinationList.Count);
-               // Rerolls until the index differs, so a new level never keeps the previous scheme.
-               while (combinationNo == playerCombination.combinNo)
+               // Rerolls until the index differs, so a new level never keeps the previous scheme
+               // unless it is the only one.
+               while (combinationNo == playerCombination.combinNo && gm.colorCombinations.combinationList.Count > 1)
                {
                    combinationNo = UnityEngine.Random.Range(0, gm.colorCombinations.combinationList.Count);
                } 

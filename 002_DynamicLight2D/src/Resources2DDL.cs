@@ -15,7 +15,7 @@ namespace DynamicLight2D
         {
             // The id must match an embedded resource name; for example, id 3 reads
             // "LensFlareEffect3".
-            Stream textureStream = getStream("LensFlareEffect" + id);
+            using Stream textureStream = getStream("LensFlareEffect" + id);
             byte[] buffer = null;
             using (var memoryStream = new MemoryStream())
             {

@@ -36,6 +36,9 @@ namespace DG.Tweening
             return this;
         }
 
+        // Stops the tween where it is, without its OnComplete.
+        public void Kill() => DOTween.Kill(this);
+
         // Returns false once the tween has completed; a destroyed target ends it at once.
         internal bool Step(float dt)
         {

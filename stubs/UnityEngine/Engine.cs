@@ -64,6 +64,14 @@ namespace UnityEngine
         public static float time;
     }
 
+    public enum RuntimePlatform { LinuxPlayer, IPhonePlayer }
+
+    // The device that the host stands for: this machine; a test may set another.
+    public static class Application
+    {
+        public static RuntimePlatform platform = RuntimePlatform.LinuxPlayer;
+    }
+
     public static class Debug
     {
         public static void Log(object message) => Console.WriteLine(message);

@@ -1,5 +1,6 @@
 // Stand-in for Unity's Social API over a sign-in and leaderboard service (not rebuilt): a local
-// player signs in at once, and reported values are kept and printed by ShowLeaderboardUI.
+// player signs in at once; reported scores and achievement progress are kept and printed by
+// ShowLeaderboardUI.
 using System;
 using System.Collections.Generic;
 
@@ -18,19 +19,27 @@ namespace UnityEngine
 
     public static class Social
     {
-        static readonly Dictionary<string, double> reported = new Dictionary<string, double>();
+        static readonly Dictionary<string, long> scores = new Dictionary<string, long>();
+        static readonly Dictionary<string, double> progress = new Dictionary<string, double>();
         public static LocalUser localUser { get; } = new LocalUser();
 
-        public static void ReportProgress(string id, double progress, Action<bool> callback)
+        public static void ReportScore(long score, string board, Action<bool> callback)
         {
-            reported[id] = progress;
+            scores[board] = score;
+            callback?.Invoke(true);
+        }
+
+        public static void ReportProgress(string id, double value, Action<bool> callback)
+        {
+            progress[id] = value;
             callback?.Invoke(true);
         }
 
         public static void ShowLeaderboardUI()
         {
             Debug.Log("[leaderboard]");
-            foreach (var entry in reported) Debug.Log("  " + entry.Key + " " + entry.Value);
+            foreach (var entry in scores) Debug.Log("  score " + entry.Key + " " + entry.Value);
+            foreach (var entry in progress) Debug.Log("  achievement " + entry.Key + " " + entry.Value);
         }
     }
 }
