@@ -34,7 +34,7 @@ public class RuleTests
         (Game.Patterns.Pattern_1.GetComponent<SpriteRenderer>().sprite.name, Game.Player.SpriteRenderer.color);
 
     [Fact]
-    public void PatternAndColoursAreKeptForALevelAndChangedOnANewOne()
+    public async Task PatternAndColoursAreKeptForALevelAndChangedOnANewOne()
     {
         Play.Start();
         var (pattern, color) = Look();
@@ -55,8 +55,8 @@ public class RuleTests
         User.SetData("PlayerCombination_Level", "{\"level\":1,\"combinNo\":0}");
         var effects = Object.FindObjectOfType<PlayerEffectController>();
         var picks = Task.Run(() => (Pick(Game.Patterns, "GetPatternNo"), Pick(effects, "GetCombinationNo")));
-        Assert.True(picks.Wait(2000));
-        Assert.Equal((0, 0), picks.Result);
+        Assert.Same(picks, await Task.WhenAny(picks, Task.Delay(2000)));
+        Assert.Equal((0, 0), await picks);
     }
 
     static int Pick(object controller, string method) =>
