@@ -29,6 +29,8 @@ public class AdController : MonoBehaviour {
     [SerializeField] private string IOS_RewardedAdId = "YOUR_IOS_REWARDED_AD_UNIT_ID";
     [SerializeField] private string IOS_BannerAdId = "YOUR_IOS_BANNER_AD_UNIT_ID";
 
+    private static bool IsIOS => Application.platform == RuntimePlatform.IPhonePlayer;
+
     public event HandleAd OnIntAdLoaded;
 
     public event HandleAd OnIntAdOpening;
@@ -86,7 +88,7 @@ public class AdController : MonoBehaviour {
     /// to have run.
     /// </summary>
     private void Init () {
-        MobileAds.Initialize (Application.platform == RuntimePlatform.IPhonePlayer ? IOS_MobileAdsAppId : Android_MobileAdsAppId);
+        MobileAds.Initialize (IsIOS ? IOS_MobileAdsAppId : Android_MobileAdsAppId);
         rewardBasedVideo = RewardBasedVideoAd.Instance;
         rewardBasedVideo.OnAdClosed += OnRewardedAdClosed;
         rewardBasedVideo.OnAdLoaded += OnRewardedAdLoaded;
@@ -101,7 +103,7 @@ public class AdController : MonoBehaviour {
     /// starts a fresh load.
     /// </summary>
     public void RequestInterstitial () {
-        string adUnitId = Application.platform == RuntimePlatform.IPhonePlayer ? IOS_InterstitialAdId : Android_InterstitialAdId;
+        string adUnitId = IsIOS ? IOS_InterstitialAdId : Android_InterstitialAdId;
 
         if (intAd != null) {
             intAd.Destroy ();
@@ -123,7 +125,7 @@ public class AdController : MonoBehaviour {
     }
 
     public void RequestRewardedAd () {
-        string adUnitId = Application.platform == RuntimePlatform.IPhonePlayer ? IOS_RewardedAdId : Android_RewardedAdId;
+        string adUnitId = IsIOS ? IOS_RewardedAdId : Android_RewardedAdId;
 
         AdRequest.Builder adRequestBuilder = new AdRequest.Builder ();
         AdRequest request = adRequestBuilder.Build ();
@@ -141,7 +143,7 @@ public class AdController : MonoBehaviour {
             bannerAd.Destroy ();
         }
 
-        string adUnitId = Application.platform == RuntimePlatform.IPhonePlayer ? IOS_BannerAdId : Android_BannerAdId;
+        string adUnitId = IsIOS ? IOS_BannerAdId : Android_BannerAdId;
 
         bannerAd = new BannerView (adUnitId, AdSize.SmartBanner, position);
         bannerAd.OnAdClosed += OnBannerAdClosed;
