@@ -118,8 +118,7 @@ public class AdController : MonoBehaviour {
         intAd.OnAdLoaded += OnInterstitialAdLoaded;
         intAd.OnAdOpening += OnInterstitialAdOpening;
 
-        AdRequest.Builder adRequestBuilder = new AdRequest.Builder ();
-        AdRequest request = adRequestBuilder.Build ();
+        AdRequest request = new AdRequest.Builder ().Build ();
 
         intAd.LoadAd (request);
     }
@@ -127,8 +126,7 @@ public class AdController : MonoBehaviour {
     public void RequestRewardedAd () {
         string adUnitId = IsIOS ? IOS_RewardedAdId : Android_RewardedAdId;
 
-        AdRequest.Builder adRequestBuilder = new AdRequest.Builder ();
-        AdRequest request = adRequestBuilder.Build ();
+        AdRequest request = new AdRequest.Builder ().Build ();
 
         // Load the Rewarded Video ad with the request.
         rewardBasedVideo.LoadAd (request, adUnitId);

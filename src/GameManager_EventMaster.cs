@@ -135,9 +135,8 @@ public class GameManager_EventMaster : MonoBehaviour {
     // The new level is saved right away, so leaving after a level-up still resumes at that level
     // on the next Awake.
     User.SetLevel(this.PlayerData.LevelReached);
-    int copy = this.PlayerData.LevelReached;
     if (Event_LevelUp != null) {
-      Event_LevelUp(copy);
+      Event_LevelUp(this.PlayerData.LevelReached);
     }
   }
 

@@ -151,12 +151,10 @@ public class ObjectPool : MonoBehaviour
     /// </summary>
     public GameObject InstantiatePathWithName(string objectName, Vector3 position, Transform parent)
     {
-        GameObject go = null;
-        
         if(Paths.Count == 0)
             return null;
 
-        go = Paths.Find(p => p.name.Equals(objectName));
+        GameObject go = Paths.Find(p => p.name.Equals(objectName));
         Transform pathTransform = go.transform;
         Paths.Remove(go);
         
