@@ -53,7 +53,7 @@ public class MenuManager : MonoBehaviour
 
     private int Score;
 
-    private float valrReached;
+    private float valReached;
 
     private float finalVal;
 
@@ -92,7 +92,7 @@ public class MenuManager : MonoBehaviour
     public void UpdateSlider(float val, float finalVal)
     {
         // Kept so the game-over panel can report how far the level got.
-        valrReached = val;
+        valReached = val;
         this.finalVal = finalVal;
         SliderLevel.value = val / finalVal;
     }
@@ -178,7 +178,7 @@ public class MenuManager : MonoBehaviour
         GameOverMenu.Show(false);
         // Uses the last values passed to UpdateSlider; for example, 38.4 of 76.8 shows "50%
         // Completed".
-        TextPercentage.text = Mathf.FloorToInt(valrReached / finalVal * 100) + "% Completed";
+        TextPercentage.text = Mathf.FloorToInt(valReached / finalVal * 100) + "% Completed";
 
         // The record text and the score post happen only when SetBestScore returns true.
         if (User.SetBestScore(Score))

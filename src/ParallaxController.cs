@@ -52,17 +52,17 @@ public class ParallaxController : MonoBehaviour
             // Lists are kept in spawn order, so the last entry is the newest tile. The replacement
             // goes 12.8 units above its world y, with x and z at 0 (last at 25.6 gives 38.4). The
             // list must still hold a tile after the removal, or the index is -1 and this throws.
-            var x = GameManager_EventMaster.Instance.Pool.InstantiateObject(ObjectPool.ObjectType.ParallaxPattern, Vector3.up * (parallaxPatterns[parallaxPatterns.Count - 1].transform.position.y + 12.8f), _transform);
+            var replacement = GameManager_EventMaster.Instance.Pool.InstantiateObject(ObjectPool.ObjectType.ParallaxPattern, Vector3.up * (parallaxPatterns[parallaxPatterns.Count - 1].transform.position.y + 12.8f), _transform);
             // Null when the pool has no free tile yet (this may run before the pool takes obj back).
-            if (x)
-                parallaxPatterns.Add(x);
+            if (replacement)
+                parallaxPatterns.Add(replacement);
         }
         if (type == ObjectPool.ObjectType.ParallaxGradient)
         {
             parallaxGradients.Remove(obj);
-            var x = GameManager_EventMaster.Instance.Pool.InstantiateObject(ObjectPool.ObjectType.ParallaxGradient, Vector3.up * (parallaxGradients[parallaxGradients.Count - 1].transform.position.y + 12.8f), _transform);
-            if (x)
-                parallaxGradients.Add(x);
+            var replacement = GameManager_EventMaster.Instance.Pool.InstantiateObject(ObjectPool.ObjectType.ParallaxGradient, Vector3.up * (parallaxGradients[parallaxGradients.Count - 1].transform.position.y + 12.8f), _transform);
+            if (replacement)
+                parallaxGradients.Add(replacement);
         }
     }
 

@@ -136,7 +136,7 @@ public class PathController : MonoBehaviour
         }
     }
 
-    private void OnEvent_PlayerDespawn(GameObject obj, ObjectPool.ObjectType type)
+    private void OnEvent_ObjectDespawned(GameObject obj, ObjectPool.ObjectType type)
     {
         if (type == ObjectPool.ObjectType.Path)
         {
@@ -262,7 +262,7 @@ public class PathController : MonoBehaviour
     {
         GameManager_EventMaster.Event_PlayerMovement += OnEvent_PlayerMovement;
         GameManager_EventMaster.Event_GameEnded += OnEvent_GameEnded;
-        GameManager_EventMaster.Event_ObjectDespawn += OnEvent_PlayerDespawn;
+        GameManager_EventMaster.Event_ObjectDespawn += OnEvent_ObjectDespawned;
         GameManager_EventMaster.Event_ContinueGame += OnEvent_ContinueGame;
     }
 
@@ -270,7 +270,7 @@ public class PathController : MonoBehaviour
     {
         GameManager_EventMaster.Event_PlayerMovement -= OnEvent_PlayerMovement;
         GameManager_EventMaster.Event_GameEnded -= OnEvent_GameEnded;
-        GameManager_EventMaster.Event_ObjectDespawn -= OnEvent_PlayerDespawn;
+        GameManager_EventMaster.Event_ObjectDespawn -= OnEvent_ObjectDespawned;
         GameManager_EventMaster.Event_ContinueGame -= OnEvent_ContinueGame;
     }
 }

@@ -70,7 +70,7 @@ public class PatternController : MonoBehaviour
 
         randomSprite = allPatterns[GetPatternNo()];
 
-        SetFirstGradients();
+        SetFirstPatterns();
     }
 
     /// <summary>
@@ -79,14 +79,14 @@ public class PatternController : MonoBehaviour
     /// </summary>
     private int GetPatternNo()
     {
-        int patterNo = 0;
+        int patternNo = 0;
         var data = User.GetData<string>(UserLevelPattern);
 
         if (string.IsNullOrEmpty(data))
         {
-            patterNo = Random.Range(0, allPatterns.Count);
+            patternNo = Random.Range(0, allPatterns.Count);
             LevelPattern levelPattern =
-                new LevelPattern(GameManager_EventMaster.Instance.PlayerData.LevelReached, patterNo);
+                new LevelPattern(GameManager_EventMaster.Instance.PlayerData.LevelReached, patternNo);
             string jsonString = JsonUtility.ToJson(levelPattern);
             User.SetData(UserLevelPattern, jsonString);
         }
@@ -95,26 +95,26 @@ public class PatternController : MonoBehaviour
             LevelPattern levelPattern = JsonUtility.FromJson<LevelPattern>(data);
             if (levelPattern.level == GameManager_EventMaster.Instance.PlayerData.LevelReached)
             {
-                patterNo = levelPattern.patternNo;
+                patternNo = levelPattern.patternNo;
             }
             else
             {
                 //Farkli bir level geldi
-                patterNo = Random.Range(0, allPatterns.Count);
+                patternNo = Random.Range(0, allPatterns.Count);
                 // A single sprite is kept.
-                while (patterNo == levelPattern.patternNo && allPatterns.Count > 1)
+                while (patternNo == levelPattern.patternNo && allPatterns.Count > 1)
                 {
-                    patterNo = Random.Range(0, allPatterns.Count);
+                    patternNo = Random.Range(0, allPatterns.Count);
                 }
 
                 LevelPattern newLevelPattern =
-                    new LevelPattern(GameManager_EventMaster.Instance.PlayerData.LevelReached, patterNo);
+                    new LevelPattern(GameManager_EventMaster.Instance.PlayerData.LevelReached, patternNo);
                 string json = JsonUtility.ToJson(newLevelPattern);
                 User.SetData(UserLevelPattern, json);
             }
         }
 
-        return patterNo;
+        return patternNo;
     }
 
     void Update()
@@ -140,7 +140,7 @@ public class PatternController : MonoBehaviour
         }
     }
 
-    void SetFirstGradients()
+    void SetFirstPatterns()
     {
         SpritePattern1 = Pattern_1.GetComponentInChildren<SpriteRenderer>();
         SpritePattern2 = Pattern_2.GetComponentInChildren<SpriteRenderer>();

@@ -98,10 +98,10 @@ public class PlayerController : MonoBehaviour
 
         // A drag starts only when the touch lands on the ball's layer; a second touch is ignored
         // while isMoving is true.
-        var value = Physics2D.Raycast(obj.GetWorldPosition(10f), Vector3.forward, 20.0f,
+        var rayHitPlayer = Physics2D.Raycast(obj.GetWorldPosition(10f), Vector3.forward, 20.0f,
             LayerMaskPlayer);
 
-        if (value.collider == null) return;
+        if (rayHitPlayer.collider == null) return;
 
         if (finger == null)
         {
@@ -170,9 +170,9 @@ public class PlayerController : MonoBehaviour
         SpriteRenderer.enabled = !isDisable;
         PlayerCollider.enabled = !isDisable;
 
-        foreach (GameObject parts in PlayerHoldEffects)
+        foreach (GameObject effect in PlayerHoldEffects)
         {
-            parts.SetActive(!isDisable);
+            effect.SetActive(!isDisable);
         }
 
         isPlayerDisabled = isDisable;

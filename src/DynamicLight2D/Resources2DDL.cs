@@ -19,15 +19,15 @@ namespace DynamicLight2D
             byte[] buffer = null;
             using (var memoryStream = new MemoryStream())
             {
-                var index = 0;
+                var bytesRead = 0;
                 do
                 {
-                    var buffer2 = new byte[1024];
+                    var chunk = new byte[1024];
                     // Read returns 0 at the end of the stream, which ends the loop; only the bytes
                     // actually read are copied.
-                    index = textureStream.Read(buffer2, 0, 1024);
-                    memoryStream.Write(buffer2, 0, index);
-                } while (textureStream.CanRead && index > 0);
+                    bytesRead = textureStream.Read(chunk, 0, chunk.Length);
+                    memoryStream.Write(chunk, 0, bytesRead);
+                } while (textureStream.CanRead && bytesRead > 0);
                 buffer = memoryStream.ToArray();
             }
 
