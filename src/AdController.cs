@@ -164,7 +164,7 @@ public class AdController : MonoBehaviour {
     /// loaded so the caller can carry on without an ad.
     /// </summary>
     public bool ShowInterstitial () {
-        if (intAd != null && intAd.IsLoaded ()) {
+        if (isInterstitialLoaded ()) {
             intAd.Show ();
             return true;
         } else {
